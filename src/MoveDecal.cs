@@ -12,4 +12,9 @@ public class MoveDecal : MonoBehaviour {
 	void OnPress (bool isPressed) {
 		isMoving = isPressed;
 	}
+
+	void Update () {
+		if (isMoving)
+			texturePainter.ramka.MoveTo(Input.mousePosition);
+	}
 }

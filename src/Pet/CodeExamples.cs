@@ -35,6 +35,7 @@ namespace Pet {
         void ExampleHowTo2() {
             strBuilder = new StringBuilder(30);
             strBuilder.Length = 0;
+            curLocalization = LocalizationManager.Instance.currentLocalization;
 
             // A missing key throws KeyNotFoundException; with no arguments, any {0} placeholder
             // throws.
