@@ -92,6 +92,7 @@ public static class Program
                 Vector2 from = new Vector2(float.Parse(w[2]), float.Parse(w[3])), to = new Vector2(float.Parse(w[4]), float.Parse(w[5]));
                 int frames = w.Length > 6 ? int.Parse(w[6]) : 10;
                 UICamera.currentTouchID = 0;
+                Engine.Frame();
                 Engine.Press(from);
                 go.SendMessage("OnPress", true);
                 Engine.Frame();

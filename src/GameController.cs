@@ -383,6 +383,7 @@ public class GameController : MonoBehaviour
             Tutorial.Instance.block.SetActive(true);
         }
         isPainting = true;
+        texturePainter.isActive = true;
         finger.SetActive(false);
         texturePainter.SetEraser();
         UIManager.Instance.paintDelay.SetActive(true);
