@@ -28,7 +28,7 @@ public class PsoftBody : MonoBehaviour
     }
 
     /// <summary>
-    /// Pushes the vertices within scale world units of the point along -normal (along normal when
+    /// Pushes the vertices within scale mesh units of the point along -normal (along normal when
     /// inverse), fully at the point and fading smoothly to nothing at the radius.
     /// </summary>
     public void DeformAtPoint(Vector3 worldPoint, Vector3 normal, float force, float scale, bool inverse, float forceMultiplier)
@@ -41,7 +41,7 @@ public class PsoftBody : MonoBehaviour
         Vector3[] vertices = mesh.vertices;
         for (int i = 0; i < vertices.Length; i++)
         {
-            float distance = Vector3.Distance(transform.TransformPoint(vertices[i]), worldPoint);
+            float distance = Vector3.Distance(vertices[i], localPoint);
             if (distance < scale)
             {
                 float falloff = 1f - distance / scale;
