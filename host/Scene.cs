@@ -149,7 +149,7 @@ public class Scene
 
         // The 3D world: camera looking at the toy on the table.
         Transform rig = Make("CameraRig", null).transform;
-        Camera cam = Make<Camera>("Main Camera", rig);
+        Camera cam = Make<Camera>("MainCamera", rig);
         cam.tag = "MainCamera";
         cam.fieldOfView = 30f;
         cam.transform.localPosition = new Vector3(0, 0.51f, 1.78f);

@@ -125,8 +125,8 @@ public class CreationTests : TestGame
         StartCreation();
         scene.Find("FingerSlider1").GetComponent<UISlider>().value = 1f;
         Assert.Equal(1f, GameController.Instance.newSolver.impactScale);
-        scene.Find("SquishSlider").GetComponent<UISlider>().value = 3f;
-        Assert.Equal(0.5f, GameController.Instance.newCurrentToy.transform.localScale.x, 4);
+        scene.Find("SquishSlider").GetComponent<UISlider>().value = 1f;
+        Assert.Equal(0.3f, GameController.Instance.newCurrentToy.transform.localScale.x, 4);
         scene.Find("CameraSlider").GetComponent<UISlider>().value = 1f;
         Assert.Equal(1.48f, Camera.main.transform.localPosition.z, 4);
         Click("BtnToPaint");

@@ -14,6 +14,8 @@ public class UISlider : MonoBehaviour
         get { return mValue; }
         set
         {
+            // NGUI keeps a slider's value within 0..1.
+            value = Mathf.Clamp01(value);
             if (mValue == value)
             {
                 return;

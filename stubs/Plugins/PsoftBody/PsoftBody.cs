@@ -6,6 +6,9 @@ public class PsoftBody : MonoBehaviour
     // World units that one unit of force (times the multiplier) moves the vertex at the pressed point.
     private const float PushPerForce = 0.0005f;
 
+    // How far, in mesh units, a vertex can be pushed from where it started.
+    private const float MaxDent = 0.25f;
+
     // The body whose mesh NormalSolver's static cache was last built for.
     private static PsoftBody normalSolverBody;
 
@@ -46,6 +49,12 @@ public class PsoftBody : MonoBehaviour
             {
                 float falloff = 1f - distance / scale;
                 vertices[i] += localPush * (falloff * falloff * (3f - 2f * falloff));
+                // The body gives way only so far from its original shape.
+                Vector3 dent = vertices[i] - originalVertices[i];
+                if (dent.magnitude > MaxDent)
+                {
+                    vertices[i] = originalVertices[i] + dent.normalized * MaxDent;
+                }
             }
         }
         mesh.vertices = vertices;
