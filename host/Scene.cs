@@ -106,6 +106,9 @@ public class Scene
         go.GetComponent<MeshRenderer>().material = material;
         go.AddComponent<MeshCollider>().sharedMesh = go.GetComponent<MeshFilter>().sharedMesh;
         go.AddComponent<PsoftBody>();
+        // Sized and placed on the toy parent as the sphere is at its default scale.
+        go.transform.localScale = Vector3.one * 0.25f;
+        go.transform.localPosition = new Vector3(0, 2.52f, 0);
         return Engine.Prefab(go);
     }
 
