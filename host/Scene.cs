@@ -106,6 +106,9 @@ public class Scene
         go.GetComponent<MeshRenderer>().material = material;
         go.AddComponent<MeshCollider>().sharedMesh = go.GetComponent<MeshFilter>().sharedMesh;
         go.AddComponent<PsoftBody>();
+        // Placed on the table in front of the camera, as the solver places the sphere.
+        go.transform.localPosition = new Vector3(0, 2.52f, 0);
+        go.transform.localScale = Vector3.one * 0.25f;
         return Engine.Prefab(go);
     }
 
@@ -348,12 +351,12 @@ public class Scene
         // The luxury toy shop and its demonstration menu.
         uim.btnShopBuy = Button("BtnShopBuy", menuLuxury.transform, shop.TryToBuyToy).gameObject;
         uim.btnShopPlay = Switch("BtnShopPlay", menuLuxury.transform, menuLuxury, menuGame, gc.StartFreeGame).gameObject;
-        uim.btnShopColor = Switch("BtnShopColor", menuLuxury.transform, menuLuxury, menuGame, gc.ActivatePainterForShop).gameObject;
+        uim.btnShopColor = Switch("BtnShopColor", menuLuxury.transform, menuLuxury, menuGame, () => { phase2.SetActive(true); gc.ActivatePainterForShop(); }).gameObject;
         Button("BtnShopColorDone", phase2.transform, gc.DisablePaintForShop);
         uim.shopPrice = Label("ShopPrice", menuLuxury.transform);
         uim.buyAdsIcon = Make("BuyAdsIcon", menuLuxury.transform);
         uim.buyCoinIcon = Make("BuyCoinIcon", menuLuxury.transform);
-        uim.btnDemoBuy = Button("BtnDemoBuy", menuDemonstration.transform, shop.TryToBuyToy).gameObject;
+        uim.btnDemoBuy = Button("BtnDemoBuy", menuDemonstration.transform, () => { uim.shopToyIndex = uim.demoToyIndex; shop.TryToBuyToy(); }).gameObject;
         uim.btnDemoPlay = Switch("BtnDemoPlay", menuDemonstration.transform, menuDemonstration, menuGame, gc.StartFreeGame).gameObject;
         uim.demoPrice = Label("DemoPrice", menuDemonstration.transform);
         int[] toyPrices = { 0, 300, 1000, 0, 2000, 3000 };

@@ -144,11 +144,11 @@ public class GameController : MonoBehaviour
     }
 
     /// <summary>
-    /// The shop painter always works on sphere slot 0.
+    /// The toy chosen in the shop is painted, with the paint material and slot 0's texture.
     /// </summary>
     public void ActivatePainterForShop()
     {
-        InstantiateSphere(0);
+        InstantiateToy(UIManager.Instance.shopToyIndex);
         texturePainter.isActive = true;
     }
 

@@ -201,7 +201,6 @@ public class RewardedVideoController : MonoBehaviour {
 	public void SetLockItem(LockItem item) {
 		if (currentLockItem != null && currentLockItem.useGlobalLock) {
 			ClearLockItem ();
-			return;
 		}
 
 		currentLockItem = item;
