@@ -351,12 +351,12 @@ public class Scene
         // The luxury toy shop and its demonstration menu.
         uim.btnShopBuy = Button("BtnShopBuy", menuLuxury.transform, shop.TryToBuyToy).gameObject;
         uim.btnShopPlay = Switch("BtnShopPlay", menuLuxury.transform, menuLuxury, menuGame, gc.StartFreeGame).gameObject;
-        uim.btnShopColor = Switch("BtnShopColor", menuLuxury.transform, menuLuxury, menuGame, gc.ActivatePainterForShop).gameObject;
+        uim.btnShopColor = Switch("BtnShopColor", menuLuxury.transform, menuLuxury, menuGame, () => { phase2.SetActive(true); gc.ActivatePainterForShop(); }).gameObject;
         Button("BtnShopColorDone", phase2.transform, gc.DisablePaintForShop);
         uim.shopPrice = Label("ShopPrice", menuLuxury.transform);
         uim.buyAdsIcon = Make("BuyAdsIcon", menuLuxury.transform);
         uim.buyCoinIcon = Make("BuyCoinIcon", menuLuxury.transform);
-        uim.btnDemoBuy = Button("BtnDemoBuy", menuDemonstration.transform, shop.TryToBuyToy).gameObject;
+        uim.btnDemoBuy = Button("BtnDemoBuy", menuDemonstration.transform, () => { uim.shopToyIndex = uim.demoToyIndex; shop.TryToBuyToy(); }).gameObject;
         uim.btnDemoPlay = Switch("BtnDemoPlay", menuDemonstration.transform, menuDemonstration, menuGame, gc.StartFreeGame).gameObject;
         uim.demoPrice = Label("DemoPrice", menuDemonstration.transform);
         int[] toyPrices = { 0, 300, 1000, 0, 2000, 3000 };
