@@ -109,9 +109,9 @@ public class FreeChest : MonoBehaviour {
 				cdText.text = uiController.TimeParser(cd);
 			} else {
 				if (LocalizationManager.Instance.currentLocalization.language == SystemLanguage.Russian) {
-					cdText.text = "领取";
+					cdText.text = "БЕСПЛАТНО";
 				} else {
-					cdText.text = "领取";
+					cdText.text = "FREE";
 				}
 			}
 			textTimer = 1;
