@@ -109,9 +109,9 @@ public class FreeChest : MonoBehaviour {
 				cdText.text = uiController.TimeParser(cd);
 			} else {
 				if (LocalizationManager.Instance.currentLocalization.language == SystemLanguage.Russian) {
-					cdText.text = "БЕСПЛАТНО";
+					cdText.text = "领取";
 				} else {
-					cdText.text = "FREE";
+					cdText.text = "领取";
 				}
 			}
 			textTimer = 1;

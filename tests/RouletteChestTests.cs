@@ -115,7 +115,7 @@ public class RouletteChestTests : TestGame
     public void FreeChestPaysThenCountsDownHalfAnHourAcrossRestarts()
     {
         Listen();
-        Assert.Equal("FREE", Get<UILabel>("FreeChestTimer").text);
+        Assert.Equal("领取", Get<UILabel>("FreeChestTimer").text);
         int before = Coins;
         Click("FreeChestButton");
         Assert.Equal(before + 100, Coins);
@@ -136,8 +136,8 @@ public class RouletteChestTests : TestGame
         Assert.True(Shown("FreeChestLight"));
         Click("BtnRu");
         Engine.RunSeconds(1.1f);
-        Assert.Equal("БЕСПЛАТНО", Get<UILabel>("FreeChestTimer").text);
-        Assert.Equal("БЕСПЛАТНО", Get<UILabel>("AdsChestTimer").text);
+        Assert.Equal("领取", Get<UILabel>("FreeChestTimer").text);
+        Assert.Equal("免费", Get<UILabel>("AdsChestTimer").text);
         Restart("FreeChestCD", Now + 5000);
         Assert.True(Get<UIButton>("FreeChestButton").isEnabled);
     }
