@@ -41,7 +41,7 @@ namespace UnityEngine
         {
             gameObjects.Clear(); components.Clear(); awakened.Clear(); started.Clear();
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); prefabs.Clear(); played.Clear();
-            Time.frameCount = 0;
+            Time.frameCount = 0; Time.fixedCount = 0;
             Input.Reset();
             Screen.width = 1080;
             Screen.height = 1920;
