@@ -252,14 +252,17 @@ public class PsoftExampleScript : MonoBehaviour {
             if (iters % 58 == 0) {
               SoundPlayer.Instance.PlaySound(SoundPlayer.Instance.sounds["SquishMove"]);
             }
-            taps++;
+            if (tutorial.isTutorial) {
+              taps++;
+            }
             isToGive = true;
             isSquishTapped = true;
             if (gameController.isFreeGame) {
               xTaps++;
               ShowX50();
             }
-            // taps is never reset, so each tutorial advance happens once per script lifetime.
+            // taps counts only in the main tutorial, so squishing before it (in the pre-tutorial) does
+            // not use up the advances; each happens once per script lifetime.
             if (taps == 20) {
               tutorial.NextScreen(false);
             }
