@@ -7,9 +7,7 @@ public class CollectionTests : TestGame
 
     public CollectionTests()
     {
-        PlayerPrefs.SetInt("IsPreTutorial", 0);
-        PlayerPrefs.SetInt("IsTutorial", 0);
-        Start();
+        SkipTutorials();
     }
 
     /// <summary>Creates a sphere squished at a screen point, paints it and keeps it; returns its shape.</summary>

@@ -8,9 +8,7 @@ public class CreationTests : TestGame
 
     public CreationTests()
     {
-        PlayerPrefs.SetInt("IsPreTutorial", 0);
-        PlayerPrefs.SetInt("IsTutorial", 0);
-        Start();
+        SkipTutorials();
     }
 
     void StartCreation()

@@ -26,6 +26,14 @@ public abstract class TestGame : IDisposable
         Engine.RunSeconds(1f);
     }
 
+    /// <summary>Restarts as a player who has already seen both tutorials.</summary>
+    protected void SkipTutorials()
+    {
+        PlayerPrefs.SetInt("IsPreTutorial", 0);
+        PlayerPrefs.SetInt("IsTutorial", 0);
+        Start();
+    }
+
     protected static void Touch(float x, float y, int frames)
     {
         Engine.Press(new Vector2(x, y));

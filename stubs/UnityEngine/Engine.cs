@@ -321,7 +321,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            GameObject go = new GameObject(source.name) { tag = source.tag };
             go.activeSelfValue = source.activeSelfValue;
             map[source] = go;
             map[source.transform] = go.transform;

@@ -169,12 +169,9 @@ namespace UnityEngine
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         /// <summary>As Unity: halves round to the even number.</summary>
         public static float Round(float f) { return (float)Math.Round(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
@@ -191,7 +188,5 @@ namespace UnityEngine
 
         /// <summary>Both bounds are included for floats.</summary>
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)rng.NextDouble(); } }
     }
 }

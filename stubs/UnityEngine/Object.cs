@@ -42,12 +42,6 @@ namespace UnityEngine
             return clone;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (Component c in Engine.components)
-                if (c is T t && c.gameObject.activeInHierarchy) return t;
-            return null;
-        }
     }
 
     public class GameObject : Object
@@ -56,7 +50,6 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool isPrefab;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
@@ -104,18 +97,6 @@ namespace UnityEngine
         public T GetComponent<T>() { foreach (Component c in components) if (c is T t) return t; return default(T); }
         public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c)) return c; return null; }
         public T[] GetComponents<T>() { List<T> l = new List<T>(); foreach (Component c in components) if (c is T t) l.Add(t); return l.ToArray(); }
-        public T GetComponentInChildren<T>()
-        {
-            if (!activeInHierarchy) return default(T);
-            T found = GetComponent<T>();
-            if (found != null) return found;
-            foreach (Transform child in transform)
-            {
-                found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
 
         /// <summary>Calls the method of that name (private too) on every component of this object.</summary>
         public void SendMessage(string methodName, object value = null)
@@ -148,7 +129,6 @@ namespace UnityEngine
         public bool CompareTag(string t) { return gameObject.CompareTag(t); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
@@ -279,7 +259,6 @@ namespace UnityEngine
             set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
         public Vector3 lossyScale { get { return parentValue == null ? localScale : Vector3.Scale(parentValue.lossyScale, localScale); } }
@@ -298,7 +277,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
     }

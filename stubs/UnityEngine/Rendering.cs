@@ -21,7 +21,6 @@ namespace UnityEngine
         public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
         public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = (Vector2[])value.Clone(); } }
         public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])value.Clone(); } }
-        public int vertexCount { get { return verts.Length; } }
         public int subMeshCount { get { return 1; } }
 
         public int[] GetTriangles(int submesh) { return triangles; }
@@ -114,9 +113,6 @@ namespace UnityEngine
             pixels = new Color[width * height];
         }
 
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-        public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
-
         public void Apply() { }
 
         /// <summary>Copies pixels from RenderTexture.active (the screen when none is active, which the
@@ -179,12 +175,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect };
+            return new Sprite();
         }
     }
 
@@ -242,7 +235,6 @@ namespace UnityEngine
         public Vector3 normal;
         public float distance;
         public Vector2 textureCoord;
-        public int triangleIndex;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -307,7 +299,7 @@ namespace UnityEngine
                     if (dist < 0 || dist > maxDistance || (found && dist >= hitInfo.distance)) continue;
                     found = true;
                     Vector2 uv = m.UV(tris[i]) * (1 - u - v) + m.UV(tris[i + 1]) * u + m.UV(tris[i + 2]) * v;
-                    hitInfo = new RaycastHit { point = ray.GetPoint(dist), normal = Vector3.Cross(e1, e2).normalized, distance = dist, textureCoord = uv, triangleIndex = i / 3, collider = mc };
+                    hitInfo = new RaycastHit { point = ray.GetPoint(dist), normal = Vector3.Cross(e1, e2).normalized, distance = dist, textureCoord = uv, collider = mc };
                 }
             }
             return found;

@@ -130,7 +130,6 @@ namespace UnityEngine
         public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
@@ -143,13 +142,6 @@ namespace UnityEngine
             float v;
             return values.ContainsKey(key) && float.TryParse(values[key], NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
         }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            return values.ContainsKey(key) ? values[key] : defaultValue;
-        }
-
-        public static void Save() { }
     }
 
     public class TextAsset : Object
@@ -187,26 +179,16 @@ namespace UnityEngine
     /// <summary>Nothing is heard: what plays is recorded in Engine.played.</summary>
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool mute;
-        public bool loop;
         public float spatialBlend;
-
-        public bool isPlaying { get; private set; }
-
-        public void Play()
-        {
-            if (clip == null) return;
-            isPlaying = true;
-            if (!mute) Engine.played.Add(clip.name);
-        }
 
         public void PlayOneShot(AudioClip oneShot)
         {
             if (oneShot != null && !mute) Engine.played.Add(oneShot.name);
         }
 
-        public void Stop() { isPlaying = false; }
+        /// <summary>One-shots are over at once here, so nothing is left playing to stop.</summary>
+        public void Stop() { }
     }
 
     public class Animator : Behaviour { }
