@@ -323,14 +323,15 @@ public class Scene
         Switch("BtnPlay", menuLogin.transform, menuLogin, menuGame, gc.StartFreeGame);
         Switch("ModeYes", modeConfirmation.transform, modeConfirmation, menuGame, () => { menuLogin.SetActive(false); gc.StartCreation(); });
         Switch("ModeShop", modeConfirmation.transform, modeConfirmation, menuLuxury, () => { menuLogin.SetActive(false); uim.InitLuxuryShop(); });
+        Switch("ModeNo", modeConfirmation.transform, modeConfirmation, menuLogin, () => uim.SetIsShopColoring(false));
         Switch("BtnToPaint", phase1.transform, phase1, phase2, gc.StartPainting);
         Button("BtnDone", menuGame.transform, gc.EndGame);
-        uim.btnCollection = Switch("BtnCollection", menuLogin.transform, menuLogin, menuCollection, uim.InitCreationShop).gameObject;
-        uim.btnCollection.SetActive(false);
+        // The scripts show and hide the mark of a new creation on the collection button.
+        uim.btnCollection = Make("CollectionNew", Switch("BtnCollection", menuLogin.transform, menuLogin, menuCollection, uim.InitCreationShop).transform, false);
         Switch("BtnLuxury", menuLogin.transform, menuLogin, menuLuxury, uim.InitLuxuryShop);
         Switch("BtnRoulette", menuLogin.transform, menuLogin, menuRoulette);
         Button("BtnCloseCollection", menuCollection.transform, uim.CloseCollection);
-        Switch("BtnCloseLuxury", menuLuxury.transform, menuLuxury, menuLogin);
+        Switch("BtnCloseLuxury", menuLuxury.transform, menuLuxury, menuLogin, () => uim.SetIsShopColoring(false));
         UIButton closeRoulette = Switch("BtnCloseRoulette", menuRoulette.transform, menuRoulette, menuLogin);
         Button("NoMoneyOk", noMoney.transform, () => { noMoney.SetActive(false); uim.SetIsPopup(false); });
         Button("ToBuyYes", toBuy.transform, shop.BuyToy);
@@ -359,6 +360,8 @@ public class Scene
         uim.btnDemoBuy = Button("BtnDemoBuy", menuDemonstration.transform, () => { uim.shopToyIndex = uim.demoToyIndex; shop.TryToBuyToy(); }).gameObject;
         uim.btnDemoPlay = Switch("BtnDemoPlay", menuDemonstration.transform, menuDemonstration, menuGame, gc.StartFreeGame).gameObject;
         uim.demoPrice = Label("DemoPrice", menuDemonstration.transform);
+        Button("BtnDemo", menuLuxury.transform, () => uim.OpenDemonstrationMenu(uim.shopToyIndex));
+        Switch("BtnCloseDemo", menuDemonstration.transform, menuDemonstration, menuLuxury);
         int[] toyPrices = { 0, 300, 1000, 0, 2000, 3000 };
         for (int i = 0; i < toyPrices.Length; i++)
         {
@@ -514,11 +517,13 @@ public class Scene
         settings.musicOff = Art("MusicOff");
         settings.btnMusicOn = Button("BtnMusicOn", settingsMenu, settings.ToggleMusicOff).gameObject;
         settings.btnMusicOff = Button("BtnMusicOff", settingsMenu, settings.ToggleMusicOn).gameObject;
+        settings.btnMusicOff.SetActive(false);
         settings.effectIcon = Make<UI2DSprite>("EffectIcon", settingsMenu);
         settings.effectOn = Art("EffectOn");
         settings.effectOff = Art("EffectOff");
         settings.btnEffectOn = Button("BtnEffectOn", settingsMenu, settings.ToggleEffectsOff).gameObject;
         settings.btnEffectOff = Button("BtnEffectOff", settingsMenu, settings.ToggleEffectsOn).gameObject;
+        settings.btnEffectOff.SetActive(false);
         settings.btnSoundOn = Button("BtnSoundOn", settingsMenu, settings.ToggleSoundOff).gameObject;
         settings.btnSoundOff = Button("BtnSoundOff", settingsMenu, settings.ToggleSoundOn).gameObject;
         SetLanguage language = Make<SetLanguage>("Language", settingsMenu);
@@ -526,6 +531,7 @@ public class Scene
         language.enFader = Make("EnFader", language.transform);
         Button("BtnRu", language.transform, language.Ru);
         Button("BtnEn", language.transform, language.En);
+        GameObject[] bgs = new GameObject[2];
         for (int i = 1; i <= 2; i++)
         {
             SetBG bg = Make<SetBG>("BG" + i, settingsMenu, i == 1);
@@ -533,18 +539,31 @@ public class Scene
             bg.image = Art("Background" + i);
             bg.color = i == 1 ? Color.white : new Color(0.8f, 0.9f, 1f);
             bg.myUnityEvent.AddListener(() => table.material = gc.tableMaterials[0]);
+            bgs[i - 1] = bg.gameObject;
         }
+        Switch("BtnBG1", settingsMenu, bgs[1], bgs[0]);
+        Switch("BtnBG2", settingsMenu, bgs[0], bgs[1]);
 
         // The tutorials' faders and screens.
         tutorial.bgFader = Make("TutorialFader", ui, false);
         tutorial.block = Make("TutorialBlock", ui, false);
         tutorial.screens = new GameObject[12];
-        for (int i = 0; i < tutorial.screens.Length; i++) tutorial.screens[i] = Screen("TutorialScreen" + i);
+        // Screens whose next step the scripts open after the player's action only close; the others advance.
+        int[] closeOnly = { 1, 2, 4, 5, 6, 8, 10 };
+        for (int i = 0; i < tutorial.screens.Length; i++)
+        {
+            tutorial.screens[i] = Screen("TutorialScreen" + i);
+            Button("TutorialTap" + i, tutorial.screens[i].transform, Array.IndexOf(closeOnly, i) >= 0 ? (UnityAction)tutorial.CloseCurrent : () => tutorial.NextScreen());
+        }
         preTutorial.bgFader = Make("PreTutorialFader", ui, false);
         preTutorial.tutorialStarter = Screen("PreTutorialStarter");
         Button("BtnStartTutorial", preTutorial.tutorialStarter.transform, preTutorial.StartTutorial);
         preTutorial.screens = new GameObject[3];
-        for (int i = 0; i < preTutorial.screens.Length; i++) preTutorial.screens[i] = Screen("PreTutorialScreen" + i);
+        for (int i = 0; i < preTutorial.screens.Length; i++)
+        {
+            preTutorial.screens[i] = Screen("PreTutorialScreen" + i);
+            Button("PreTutorialTap" + i, preTutorial.screens[i].transform, () => preTutorial.NextScreen());
+        }
     }
 
     /// <summary>A shop tile's sprite, check mark, chosen mark, ad icon and price label.</summary>

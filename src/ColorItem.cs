@@ -69,10 +69,10 @@ public class ColorItem : MonoBehaviour
     public void TryToBuy()
     {
         UIManager.Instance.shopColorIndex = index;
-        // Too few coins opens the confirmation with false instead of buying.
+        // Too few coins opens NoMoney through this shop's own confirmation, which sets the popup flag.
         if (ShopManager.Instance.CheckMoney(shopColor.price))
             ShopManager.Instance.TryToBuyColor();
         else
-            UIManager.Instance.OpenConfirmation(false);
+            UIManager.Instance.OpenColorConfirmation(false);
     }
 }

@@ -72,10 +72,10 @@ public class CustomItem : MonoBehaviour
     public void TryToBuy()
     {
         UIManager.Instance.shopCustomIndex = index;
-        // Too few coins opens the confirmation with false instead of buying.
+        // Too few coins opens NoMoney through this shop's own confirmation, which sets the popup flag.
         if(ShopManager.Instance.CheckMoney(shopCustom.price))
             ShopManager.Instance.TryToBuyCustom();
         else
-            UIManager.Instance.OpenConfirmation(false);
+            UIManager.Instance.OpenCustomConfirmation(false);
     }
 }

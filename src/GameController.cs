@@ -320,7 +320,7 @@ public class GameController : MonoBehaviour
     //перекрасить после загрузки
     public void StartRepaint()
     {
-        // Re-enters painting on an already loaded toy. The saved paint texture in slot 0 is
+        // Re-enters painting on an already loaded toy. The chosen creation's saved paint texture is
         // reloaded onto the paint material.
         newSolver.ResetTimer();
         isFreeGame = false;
@@ -340,7 +340,7 @@ public class GameController : MonoBehaviour
         texturePainter.SetEraser();
 
         newCurrentToy.GetComponent<MeshRenderer>().material = paintMaterial;
-        texturePainter.LoadTexFromFile(0);
+        texturePainter.LoadTexFromFile(ShopManager.Instance.shopCreated[UIManager.Instance.creationIndex].createdItem.creationIndex);
         newCurrentToy.RefreshNormals();
     }
 

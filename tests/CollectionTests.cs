@@ -52,6 +52,9 @@ public class CollectionTests : TestGame
     {
         Vector3[] first = MakeCreation(540, 960);
         Vector3[] second = MakeCreation(480, 900);
+        Start();
+        Click("BtnCollection");
+        Click("BtnCloseCollection");
         Click("BtnCollection");
         Assert.Equal(first, GameController.Instance.newCurrentToy.mesh.vertices);
         Click("Created2");
@@ -72,6 +75,7 @@ public class CollectionTests : TestGame
 
         Click("BtnCollPlay");
         Assert.True(GameController.Instance.texturePainter.isActive);
+        Assert.NotNull(GameController.Instance.texturePainter.baseMaterial.mainTexture);
         Assert.True(GameController.Instance.isPainting);
 
         Start();

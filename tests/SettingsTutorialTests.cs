@@ -36,6 +36,7 @@ public class SettingsTutorialTests : TestGame
         scene.Find("PrizePopup").SetActive(true);
         Assert.Equal(new[] { "Popup" }, Engine.played);
 
+        Assert.False(Active("BtnMusicOff") || Active("BtnEffectOff"));
         Click("BtnMusicOn");
         Click("BtnEffectOn");
         Assert.Equal("MusicOff", scene.Find("MusicIcon").GetComponent<UI2DSprite>().sprite2D.name);
@@ -73,43 +74,48 @@ public class SettingsTutorialTests : TestGame
     {
         Engine.log = log.Add;
         Click("BtnStartTutorial");
-        for (int i = 0; i < 3; i++) PreTutorial.Instance.NextScreen();
+        for (int i = 0; i < 3; i++) Click("PreTutorialTap" + i);
         Tutorial tutorial = Tutorial.Instance;
         Assert.True(tutorial.isTutorial && Active("TutorialScreen0"));
-        tutorial.NextScreen();
+        Click("TutorialTap0");
+        Click("TutorialTap1");
         Click("BtnCreate");
         Assert.True(Active("Phase1") && !Active("ModeConfirmation"));
-        tutorial.CloseCurrent();
         Touch(540, 960, 60);
         Assert.Equal(2, tutorial.currentScreen);
-        tutorial.CloseCurrent();
+        Click("TutorialTap2");
         Touch(540, 960, 60);
         Assert.Equal(3, tutorial.currentScreen);
 
-        tutorial.CloseCurrent();
+        Click("TutorialTap3");
+        Click("TutorialTap4");
         Click("BtnToPaint");
         Engine.RunSeconds(5f);
         Assert.True(Active("TutorialBlock") && !Active("TutorialScreen5"));
         Engine.RunSeconds(0.3f);
         Assert.True(!Active("TutorialBlock") && Active("TutorialScreen5"));
-        tutorial.CloseCurrent();
+        Click("TutorialTap5");
         Touch(540, 960, 30);
         Assert.Equal(6, tutorial.currentScreen);
-        tutorial.CloseCurrent();
+        Click("TutorialTap6");
         Click("Custom1");
         Touch(560, 980, 1);
         Touch(560, 980, 1);
         Assert.Equal(7, tutorial.currentScreen);
 
-        tutorial.CloseCurrent();
+        Click("TutorialTap7");
+        Click("TutorialTap8");
         Click("BtnApply");
         Click("BtnDone");
         Engine.RunSeconds(2.3f);
         Assert.True(Active("TutorialScreen9"));
-        tutorial.NextScreen();
+        Click("TutorialTap9");
+        Click("TutorialTap10");
         Click("BtnPlay");
         Click("BtnDone");
         Assert.True(Active("TutorialScreen11") && Active("MenuCollection"));
+        Click("TutorialTap11");
+        Assert.False(tutorial.isTutorial);
         Assert.DoesNotContain(log, l => l.Contains("interstitial"));
     }
 
@@ -117,19 +123,18 @@ public class SettingsTutorialTests : TestGame
     public void PreTutorialSquishingLeavesTheMainTutorialItsAdvancesAndItsEndIsKept()
     {
         Click("BtnStartTutorial");
-        PreTutorial.Instance.NextScreen();
+        Click("PreTutorialTap0");
         Click("BtnCreate");
-        PreTutorial.Instance.CloseCurrent();
         Touch(540, 960, 60);
         Click("BtnDone");
-        PreTutorial.Instance.NextScreen();
-        PreTutorial.Instance.NextScreen();
+        Click("PreTutorialTap1");
+        Click("PreTutorialTap2");
         Assert.False(PreTutorial.Instance.isTutorial);
         Tutorial tutorial = Tutorial.Instance;
-        tutorial.NextScreen();
+        Click("TutorialTap0");
+        Click("TutorialTap1");
         Click("BtnCloseLuxury");
         Click("BtnCreate");
-        tutorial.CloseCurrent();
         Touch(540, 960, 60);
         Assert.Equal(2, tutorial.currentScreen);
 
@@ -152,7 +157,7 @@ public class SettingsTutorialTests : TestGame
     {
         MeshRenderer table = scene.Find("Table").GetComponent<MeshRenderer>();
         table.material = null;
-        scene.Find("BG2").SetActive(true);
+        Click("BtnBG2");
         UI2DSprite bg = scene.Find("Background").GetComponent<UI2DSprite>();
         Assert.Equal("Background2", bg.sprite2D.name);
         Assert.Equal(new Color(0.8f, 0.9f, 1f), bg.color);

@@ -8,6 +8,11 @@ public class ShopTests : TestGame
     bool Active(string name) => scene.Find(name).activeSelf;
     string Text(string name) => scene.Find(name).GetComponent<UILabel>().text;
 
+    public ShopTests()
+    {
+        SkipTutorials();
+    }
+
     [Fact]
     public void LuxuryToyIsBoughtWithCoinsOrRefusedAndStaysBoughtAfterARestart()
     {
@@ -52,19 +57,28 @@ public class ShopTests : TestGame
         Assert.True(Shop.shopToys[3].isBought);
         Assert.True(Active("BtnShopPlay"));
 
-        UIManager.Instance.OpenDemonstrationMenu(1);
+        Click("Toy2");
+        Click("BtnDemo");
         Assert.True(Active("BtnDemoBuy"));
         Click("BtnDemoBuy");
         Click("ToBuyYes");
         Assert.True(Shop.shopToys[1].isBought);
-        UIManager.Instance.OpenDemonstrationMenu(3);
+        Click("BtnCloseDemo");
+        Click("Toy4");
+        Click("BtnDemo");
         Assert.True(Active("BtnDemoPlay"));
         Assert.False(Active("BtnDemoBuy"));
     }
 
     [Fact]
-    public void ShopColouringPaintsTheChosenToy()
+    public void ShopColouringPaintsTheChosenToyAndEndsWhenTheShopCloses()
     {
+        Click("BtnCreate");
+        Click("ModeShop");
+        Click("BtnCloseLuxury");
+        Click("BtnLuxury");
+        Assert.True(Active("BtnShopPlay"));
+        Click("BtnCloseLuxury");
         Click("BtnCreate");
         Click("ModeShop");
         Click("Toy1");
@@ -102,9 +116,20 @@ public class ShopTests : TestGame
         Assert.False(bought.price.gameObject.activeSelf);
         Assert.False(scene.Find("Color2").GetComponent<ColorItem>().chosen.activeSelf);
 
+        // Under NoMoney, a touch leaves no stroke and no sticker.
+        Transform strokes = scene.Find("BrushContainer").transform;
+        int before = strokes.childCount;
+        Click("Color4");
+        Touch(540, 960, 5);
+        Click("NoMoneyOk");
+        Click("Custom2");
         Click("Custom3");
         Assert.True(Active("NoMoney"));
         Assert.False(Active("ToBuyCustom"));
+        Touch(540, 960, 1);
+        Assert.Equal(before, strokes.childCount);
+        Assert.False(Active("DecalEditor"));
+        Click("NoMoneyOk");
         Assert.False(Shop.shopCustoms[2].isBought);
 
         AdMob.Instance.videoClosedEarly = true;

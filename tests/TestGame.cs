@@ -42,8 +42,10 @@ public abstract class TestGame : IDisposable
         Engine.Frame();
     }
 
+    /// <summary>Clicks an object that the player can see, as the host does.</summary>
     protected void Click(string name)
     {
+        Assert.True(scene.Find(name).activeInHierarchy, name + " is not shown");
         scene.Find(name).SendMessage("OnClick");
         Engine.Frame();
     }
