@@ -133,7 +133,7 @@ public class AdsChest : MonoBehaviour {
 				cdText.text = uiController.TimeParser(cd);
 			} else {
 				if (LocalizationManager.Instance.currentLocalization.language == SystemLanguage.Russian) {
-					cdText.text = "免费";
+					cdText.text = "БЕСПЛАТНО";
 				} else {
 					cdText.text = "FREE";
 				}

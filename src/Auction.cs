@@ -70,7 +70,7 @@ public class Auction : MonoBehaviour
 
 
         rewardButton.rewardAmount = prizeAmount;
-        rewardButton.gameObject.SetActive(false);
+        rewardButton.gameObject.SetActive(true);
 
 
         btnClose.SetActive(true);
@@ -88,8 +88,9 @@ public class Auction : MonoBehaviour
 		try
 		{
 			using (AndroidJavaClass cls = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote"))
+			using (AndroidJavaObject activity = GetUnityPlayerActivity())
 			{
-				cls.CallStatic("RewardPrice", GetUnityPlayerActivity());
+				cls.CallStatic("RewardPrice", activity);
 			}
 		}
 		catch (System.Exception)
@@ -140,8 +141,10 @@ public class Auction : MonoBehaviour
 
 	private AndroidJavaObject GetUnityPlayerActivity()
 	{
-		AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		{
+			return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		}
 	}
 
 }

@@ -44,9 +44,11 @@ public class CornerDragger : MonoBehaviour
     {
         if (isMoving && Input.touchCount > 0)
         {
-            // An out-of-range touch ID keeps the touch from the previous frame.
-            if (touchID < Input.touchCount)
-                touch = Input.GetTouch(touchID);
+            // The touch is found by its finger id. A finger no longer on screen keeps the touch
+            // from the previous frame.
+            for (int i = 0; i < Input.touchCount; i++)
+                if (Input.GetTouch(i).fingerId == touchID)
+                    touch = Input.GetTouch(i);
 
             if (touch.phase == TouchPhase.Moved ||
                 touch.phase == TouchPhase.Began)

@@ -46,8 +46,9 @@ public class FreeChest : MonoBehaviour {
 		// Reports the grant to the host Android app. Any failure is swallowed, so the coins are
 		// still kept.
 		try {
-			using (AndroidJavaClass javaClass = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote")) {
-				javaClass.CallStatic("GivePrize", GetUnityPlayerActivity());
+			using (AndroidJavaClass javaClass = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote"))
+			using (AndroidJavaObject activity = GetUnityPlayerActivity()) {
+				javaClass.CallStatic("GivePrize", activity);
 			}
         } catch (System.Exception) {
         }
@@ -109,9 +110,9 @@ public class FreeChest : MonoBehaviour {
 				cdText.text = uiController.TimeParser(cd);
 			} else {
 				if (LocalizationManager.Instance.currentLocalization.language == SystemLanguage.Russian) {
-					cdText.text = "领取";
+					cdText.text = "ЗАБРАТЬ";
 				} else {
-					cdText.text = "领取";
+					cdText.text = "CLAIM";
 				}
 			}
 			textTimer = 1;
@@ -122,7 +123,8 @@ public class FreeChest : MonoBehaviour {
 	/// Returns the Activity that Unity is running in, passed to the host call.
 	/// </summary>
 	private AndroidJavaObject GetUnityPlayerActivity() {
-		AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+			return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		}
 	}
 }

@@ -49,6 +49,10 @@ public class GameController : MonoBehaviour
     //instance of loaded toy
     private GameObject toyInstance;
 
+    // The running toy and camera moves, kept so a later move or game start can stop them.
+    private Coroutine toyMove;
+    private Coroutine cameraMove;
+
     public UISlider cameraSlider;           //скрлолбары размера камеры
     public UISlider cameraSlider2;
 
@@ -216,16 +220,16 @@ public class GameController : MonoBehaviour
         yield return new WaitForSeconds(0.3f);
         saver.SaveMySphere(0);
         yield return new WaitForSeconds(0.1f);
-        // Random.Range with ints excludes the upper bound, so the index is 0..41 and toyType is
-        // 1..42.
-        InstantiateToy(Random.Range(0, toysAmount-1));
+        // Random.Range with ints excludes the upper bound, so the index is 0..42 and toyType is
+        // 1..43.
+        InstantiateToy(Random.Range(0, toysAmount));
     }
 
     //запуск первой игрушки
     private void Start()
     {
         StartCoroutine(StopAll());
-        InstantiateToy(Random.Range(0, toysAmount-1));
+        InstantiateToy(Random.Range(0, toysAmount));
         // "FirstTime" defaults to 1. After the first launch it is set to 0, so slot 0 is seeded
         // with a sphere exactly once.
         if (PlayerPrefs.GetInt("FirstTime", 1) > 0)
@@ -239,15 +243,15 @@ public class GameController : MonoBehaviour
     //перемещение к центру объекта при нажатии во время отображения главного экрана
     public void MoveToCenter()
     {
-        StopCoroutine(MoveObject(toyTransform, endPos, startPos));
-        StartCoroutine(MoveObject(toyTransform, endPos, startPos));
+        if (toyMove != null) StopCoroutine(toyMove);
+        toyMove = StartCoroutine(MoveObject(toyTransform, endPos, startPos));
     }
 
     //перемещение из центра в начальную позицию
     public void MoveFromCenter()
     {
-        StopCoroutine(MoveObject(toyTransform, startPos, endPos));
-        StartCoroutine(MoveObject(toyTransform, startPos, endPos));
+        if (toyMove != null) StopCoroutine(toyMove);
+        toyMove = StartCoroutine(MoveObject(toyTransform, startPos, endPos));
     }
 
     private IEnumerator MoveObject(GameObject go, Vector3 startPos, Vector3 endPos)
@@ -297,7 +301,7 @@ public class GameController : MonoBehaviour
     //играть самой
     public void StartFreeGame()
     {
-        StopCoroutine(MoveObjectLocal(mainCamera.gameObject, mainCamera.transform.localPosition, new Vector3(0f, 0.51f, 1.78f)));
+        if (cameraMove != null) StopCoroutine(cameraMove);
         ResetCameraSize(0.5f);
         newSolver.DisableInverse();
         newSolver.ResetFingerSize(0.75f);
@@ -332,7 +336,7 @@ public class GameController : MonoBehaviour
         isGame = true;
         texturePainter.isActive = true;
 
-        StopCoroutine(MoveObjectLocal(mainCamera.gameObject, mainCamera.transform.localPosition, new Vector3(0f, 0.51f, 1.78f)));
+        if (cameraMove != null) StopCoroutine(cameraMove);
         ResetCameraSize(0.5f);
         texturePainter.SetBrushMode(Painter_BrushMode.PAINT);
         table.material = tableMaterials[1];
@@ -372,7 +376,7 @@ public class GameController : MonoBehaviour
     //поставили на конвейер
     public void StartPainting()
     {
-        StopCoroutine(MoveObjectLocal(mainCamera.gameObject, mainCamera.transform.localPosition, new Vector3(0f, 0.51f, 1.78f)));
+        if (cameraMove != null) StopCoroutine(cameraMove);
         ResetCameraSize(0.5f);
         texturePainter.SetBrushMode(Painter_BrushMode.PAINT);
         table.material = tableMaterials[1];
@@ -393,7 +397,7 @@ public class GameController : MonoBehaviour
     //выход в меню по завершении игры
     public void EndGame()
     {
-        StartCoroutine(MoveObjectLocal(mainCamera.gameObject, mainCamera.transform.localPosition, new Vector3(0f, 0.51f, 1.78f)));
+        cameraMove = StartCoroutine(MoveObjectLocal(mainCamera.gameObject, mainCamera.transform.localPosition, new Vector3(0f, 0.51f, 1.78f)));
         table.material = tableMaterials[0];
 
         bgContainer.SetActive(true);
@@ -460,9 +464,10 @@ public class GameController : MonoBehaviour
     AndroidJavaObject GetUnityPlayerActivity()
     {
 
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-
-        return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        {
+            return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        }
 
     }
 
@@ -475,8 +480,9 @@ public class GameController : MonoBehaviour
         try
         {
             using (AndroidJavaClass jc = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote"))
+            using (AndroidJavaObject activity = GetUnityPlayerActivity())
             {
-                jc.CallStatic("EndGame", GetUnityPlayerActivity());
+                jc.CallStatic("EndGame", activity);
             }
         }
         catch (System.Exception) { }

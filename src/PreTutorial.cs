@@ -81,9 +81,10 @@ public class PreTutorial : MonoBehaviour
         {
             currentScreen++;
             // Advancing past the last screen ends the pre-tutorial instead of indexing out of
-            // range.
+            // range, and leaves currentScreen on the last screen for later closes.
             if (currentScreen >= screens.Length)
             {
+                currentScreen--;
                 EndTutorial();
             }
             else

@@ -51,8 +51,8 @@ public class Roulette : MonoBehaviour {
 	ShopManager sm;
 
 	/// <summary>
-	/// Called every frame. Once the cooldown has passed, coins is set to 1, so free spins never
-	/// stack.
+	/// Called every frame. Once the cooldown has passed, coins is raised to at least 1, so the free
+	/// spin does not stack and spins granted through AddCoin are kept.
 	/// </summary>
 	void UpdateCD () {
 		if (pastTime > sm.globalTime) {
@@ -61,7 +61,7 @@ public class Roulette : MonoBehaviour {
 		cd = freeCD - (sm.globalTime - pastTime);
 
 		if (cd <= 0) {
-			coins = 1;
+			coins = Mathf.Max(coins, 1);
 			canAds = true;
 			if (freeRotateIn.gameObject.activeSelf) {
 				freeRotateIn.gameObject.SetActive(false);
@@ -191,8 +191,9 @@ public class Roulette : MonoBehaviour {
 		RewardManager.Instance.AddCurrency(roulettePrizes[destination].type, roulettePrizes[destination].num);
 		// Reports the grant to the host app. Failures are ignored.
 		try {
-			using (AndroidJavaClass javaClass = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote")) {
-				javaClass.CallStatic("GivePrize", GetUnityPlayerActivity());
+			using (AndroidJavaClass javaClass = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote"))
+			using (AndroidJavaObject activity = GetUnityPlayerActivity()) {
+				javaClass.CallStatic("GivePrize", activity);
 			}
         } catch (System.Exception) {
         }
@@ -237,7 +238,8 @@ public class Roulette : MonoBehaviour {
 	}
 
 	private AndroidJavaObject GetUnityPlayerActivity() {
-		AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+			return cls_UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		}
 	}
 }

@@ -61,8 +61,9 @@ public class SettingsManager : MonoBehaviour
             try
             {
                 using (AndroidJavaClass jc = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote"))
+                using (AndroidJavaObject activity = GetUnityPlayerActivity())
                 {
-                    jc.CallStatic("Setting", GetUnityPlayerActivity());
+                    jc.CallStatic("Setting", activity);
                 }
             }
             catch (System.Exception) { }
@@ -83,8 +84,9 @@ public class SettingsManager : MonoBehaviour
             try
             {
                 using (AndroidJavaClass jc = new AndroidJavaClass("com.dallerix.funny.slimetoysforkids.utils.CommunicateWithRemote"))
+                using (AndroidJavaObject activity = GetUnityPlayerActivity())
                 {
-                    jc.CallStatic("Setting", GetUnityPlayerActivity());
+                    jc.CallStatic("Setting", activity);
                 }
             }
             catch (System.Exception) { }
@@ -170,8 +172,10 @@ public class SettingsManager : MonoBehaviour
 
     AndroidJavaObject GetUnityPlayerActivity()
     {
-        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        {
+            return unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        }
 
     }
 }

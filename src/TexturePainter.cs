@@ -500,7 +500,7 @@ public class TexturePainter : MonoBehaviour {
 		// A square capture is 3/4 of the screen width. On a 1080x1920 screen that is 810x810, read
 		// starting at (135, 480).
 		texture = new Texture2D(Screen.width * 3 / 4, Screen.width*3/4, TextureFormat.RGB24, false);
-		texture.ReadPixels(new Rect(Screen.width/8, Screen.height/4, Screen.width * 7 / 8, Screen.height * 3 / 4), 0, 0, false);
+		texture.ReadPixels(new Rect(Screen.width/8, Screen.height/4, Screen.width * 3 / 4, Screen.width * 3 / 4), 0, 0, false);
 		texture.Apply();
 
 		//encode texture into JPG

@@ -69,6 +69,11 @@ public class CollectionTests : TestGame
         Assert.InRange(Coins, 500 + 36, 500 + 41);
         Assert.True(scene.Find("AuctionSold").activeSelf);
         Assert.Equal(1, PlayerPrefs.GetInt("Sells", 0));
+        int paid = Coins - 500;
+        Click("RewardX2");
+        Assert.Equal(500 + 2 * paid, Coins);
+        Assert.Equal((2 * paid).ToString(), scene.Find("AuctionPrice").GetComponent<UILabel>().text);
+        Assert.False(scene.Find("RewardX2").activeSelf);
         Click("AuctionClose");
         Assert.Equal(0, UIManager.Instance.creationIndex);
         Assert.Equal(first, GameController.Instance.newCurrentToy.mesh.vertices);

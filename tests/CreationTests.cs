@@ -84,10 +84,13 @@ public class CreationTests : TestGame
         Click("BtnApply");
         Assert.False(painter.isEditor);
 
+        System.Collections.Generic.List<string> log = new System.Collections.Generic.List<string>();
+        Engine.log = log.Add;
         Click("BtnDone");
         Engine.RunSeconds(0.5f);
         Vector3[] shape = Vertices();
-        Assert.True(File.Exists(Path.Combine(saveFolder, "Tex1.jpg")));
+        Assert.True(File.Exists(Path.Combine(saveFolder, "Tex1.jpg")) && File.Exists(Path.Combine(saveFolder, "Shot1.jpg")));
+        Assert.DoesNotContain(log, l => l.StartsWith("Error"));
         Assert.True(scene.Find("BtnCollection").activeSelf);
 
         Start();

@@ -59,11 +59,14 @@ public class RouletteChestTests : TestGame
     }
 
     [Fact]
-    public void WeightedPickSumsChancesInOrderAndFallsBackToTheFirstSlice()
+    public void GrantedSpinsAddToTheFreeOneAndTheWeightedPickSumsChancesInOrder()
     {
         Click("BtnRoulette");
         Engine.Frame();
         Roulette roulette = Get<Roulette>("Roulette");
+        roulette.AddCoin(2);
+        Engine.Frame();
+        Assert.Equal(3, roulette.coins);
         Assert.Equal(22.5f, roulette.roulettePrizes[0].angle);
         Assert.Equal(112.5f, roulette.roulettePrizes[2].angle);
         foreach (RoulettePrize p in roulette.roulettePrizes) p.chance = 0;
@@ -115,7 +118,7 @@ public class RouletteChestTests : TestGame
     public void FreeChestPaysThenCountsDownHalfAnHourAcrossRestarts()
     {
         Listen();
-        Assert.Equal("领取", Get<UILabel>("FreeChestTimer").text);
+        Assert.Equal("CLAIM", Get<UILabel>("FreeChestTimer").text);
         int before = Coins;
         Click("FreeChestButton");
         Assert.Equal(before + 100, Coins);
@@ -136,8 +139,8 @@ public class RouletteChestTests : TestGame
         Assert.True(Shown("FreeChestLight"));
         Click("BtnRu");
         Engine.RunSeconds(1.1f);
-        Assert.Equal("领取", Get<UILabel>("FreeChestTimer").text);
-        Assert.Equal("免费", Get<UILabel>("AdsChestTimer").text);
+        Assert.Equal("ЗАБРАТЬ", Get<UILabel>("FreeChestTimer").text);
+        Assert.Equal("БЕСПЛАТНО", Get<UILabel>("AdsChestTimer").text);
         Restart("FreeChestCD", Now + 5000);
         Assert.True(Get<UIButton>("FreeChestButton").isEnabled);
     }

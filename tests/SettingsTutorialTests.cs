@@ -57,7 +57,7 @@ public class SettingsTutorialTests : TestGame
         Assert.Contains("Добро пожаловать в мастерскую слаймов!", log);
         Assert.True(Active("RuFader") && !Active("EnFader"));
         Engine.RunSeconds(1f);
-        Assert.Equal("免费", scene.Find("AdsChestTimer").GetComponent<UILabel>().text);
+        Assert.Equal("БЕСПЛАТНО", scene.Find("AdsChestTimer").GetComponent<UILabel>().text);
 
         log.Clear();
         Click("BtnEn");

@@ -174,6 +174,7 @@ namespace UnityEngine
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
+        public static int Max(int a, int b) { return a > b ? a : b; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
     }
 

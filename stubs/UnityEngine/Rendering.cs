@@ -116,9 +116,10 @@ namespace UnityEngine
         public void Apply() { }
 
         /// <summary>Copies pixels from RenderTexture.active (the screen when none is active, which the
-        /// stand-in never draws: black).</summary>
+        /// stand-in never draws: black). An area larger than the texture is refused, as in Unity.</summary>
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
         {
+            if (destX + (int)source.width > width || destY + (int)source.height > height) { Debug.LogError("Trying to read pixels out of bounds"); return; }
             RenderTexture rt = RenderTexture.active;
             for (int y = 0; y < (int)source.height && destY + y < height; y++)
                 for (int x = 0; x < (int)source.width && destX + x < width; x++)
