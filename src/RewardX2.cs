@@ -10,20 +10,11 @@ public class RewardX2 : MonoBehaviour
 
     void OnClick()
     {
-        AdMob.OnRewardedVideoShown += AfterAds;
-        AdMob.OnRewardedVideoNotShown += AbortedAds;
-        RewardedVideoController.Instance.ShowVideoBanner();
-    }
-
-    void AbortedAds()
-    {
-        AdMob.OnRewardedVideoShown -= AfterAds;
-        AdMob.OnRewardedVideoNotShown -= AbortedAds;
+        ShopManager.Instance.WatchVideo(AfterAds);
     }
 
     void AfterAds()
     {
-        AbortedAds();
         ShopManager.Instance.AddMoney(rewardAmount);
         transform.parent.GetComponent<Auction>().RefreshRewardAmount();
         gameObject.SetActive(false);

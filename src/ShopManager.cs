@@ -116,7 +116,7 @@ public class ShopManager : MonoBehaviour
     /// <summary>
     /// The reward runs once the rewarded video has been watched; a video not shown drops it.
     /// </summary>
-    private void WatchVideo(Action reward)
+    public void WatchVideo(Action reward)
     {
         afterVideo = reward;
         AdMob.OnRewardedVideoShown += AfterAds;

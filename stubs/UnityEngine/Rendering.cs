@@ -121,8 +121,8 @@ namespace UnityEngine
         {
             if (destX + (int)source.width > width || destY + (int)source.height > height) { Debug.LogError("Trying to read pixels out of bounds"); return; }
             RenderTexture rt = RenderTexture.active;
-            for (int y = 0; y < (int)source.height && destY + y < height; y++)
-                for (int x = 0; x < (int)source.width && destX + x < width; x++)
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
                 {
                     int sx = (int)source.x + x, sy = (int)source.y + y;
                     pixels[(destY + y) * width + destX + x] = rt != null && sx < rt.width && sy < rt.height
