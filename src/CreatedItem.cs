@@ -40,13 +40,13 @@ public class CreatedItem : MonoBehaviour
         UIManager.Instance.UntweenCreationPortrait(arrayIndex);
 
         // Type 0 means a sphere; any other value is the toy index plus one.
-        int isSphere = PlayerPrefs.GetInt("Type" + creationIndex, 0);
+        int toyType = PlayerPrefs.GetInt("Type" + creationIndex, 0);
 
-        if(isSphere == 0)
+        if(toyType == 0)
             GameController.Instance.InstantiateSphere(creationIndex);
         else
         {
-            GameController.Instance.InstantiateToy(isSphere - 1);
+            GameController.Instance.InstantiateToy(toyType - 1);
 
             // The toy gets the paint material before the saved texture is loaded onto it.
             GameController.Instance.newCurrentToy.GetComponent<MeshRenderer>()
