@@ -56,9 +56,9 @@ public class CornerDragger : MonoBehaviour
                 painter.isActivity = true;
                 // Maps screen pixels to GUI units centred on zero, e.g. x 0.75 of the width with
                 // guiWidth 800 gives 200.
-                float xComponent = (float)(touch.position.x / Screen.width);
+                float xComponent = touch.position.x / Screen.width;
                 xComponent = (xComponent - 0.5f) * guiWidth;
-                float yComponent = (float)(touch.position.y / Screen.height);
+                float yComponent = touch.position.y / Screen.height;
                 yComponent = (yComponent - 0.5f) * guiHeight;
 
                 transform.localPosition = new Vector3(xComponent,

@@ -42,7 +42,7 @@ public class RouletteManager : MonoBehaviour {
 			RouletteItem ri = items[i];
 			// Angle at the middle of each slice. With 8 items the slices are 45°, so item 0 is at
 			// 22.5 and item 2 at 112.5.
-			float ang = 360 * ((float)len/(float)items.Length) + 360/((float)items.Length*2);
+			float ang = 360 * ((float)len/items.Length) + 360/((float)items.Length*2);
 			// Rotated by the negative angle, so the slices follow the wheel's turning direction.
 			var instItem = Instantiate(prefab, par.transform.position, Quaternion.Euler(0, 0, -ang), par.transform);
 			instItem.name = "Prize" + (len + 1);

@@ -160,12 +160,12 @@ public class TexturePainter : MonoBehaviour {
 			{
 				tutColors++;
 				//just paint a splat, something undone like pixel manipulations
-				brushObj = Instantiate(brushPrefab) as GameObject;
+				brushObj = Instantiate(brushPrefab);
 				brushObj.GetComponent<SpriteRenderer>().color = brushColor;
 			}
 			else
 			{
-				brushObj = Instantiate(decalPrefab) as GameObject;
+				brushObj = Instantiate(decalPrefab);
 
 				//handle current decal
 				currentDecal = brushObj;
