@@ -339,7 +339,6 @@ public class TexturePainter : MonoBehaviour {
 	public Texture2D SaveTexture()
 	{
 		brushCounter = 0;
-		DateTime date = DateTime.Now;
 
 		RenderTexture.active = canvasTexture;
 		Texture2D tex = new Texture2D(canvasTexture.width, canvasTexture.height, TextureFormat.RGB24, false);
@@ -377,7 +376,6 @@ public class TexturePainter : MonoBehaviour {
 	{
 		brushCounter = 0;
 		string fullPath = System.IO.Directory.GetCurrentDirectory() + "\\Assets\\Resources\\UserCanvas\\";
-		DateTime date = DateTime.Now;
 
 		// Encode texture into PNG 
 		var bytes = savedTexture.EncodeToPNG();
