@@ -44,7 +44,7 @@ public class CoinJump : MonoBehaviour
     {
         ct = transform.parent.GetComponent<CoinTweener>();
 
-        startPos = new Vector3(0, 0, 0);
+        startPos = Vector3.zero;
         Physics.IgnoreLayerCollision(4, 5);
 
         ForceCoin();

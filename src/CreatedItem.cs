@@ -24,7 +24,7 @@ public class CreatedItem : MonoBehaviour
         // With no portrait file the tile keeps its existing sprite.
         if(portrait)
         mySprite.sprite2D = Sprite.Create(portrait, 
-            new Rect(0, 0, portrait.width, portrait.height), new Vector2(0,0));
+            new Rect(0, 0, portrait.width, portrait.height), Vector2.zero);
     }
 
     public void ChooseMe()
